@@ -124,7 +124,7 @@ namespace System.Windows.Controls
     {
         public Panel() { Children = new UIElementCollection(this); }
 
-        public new UIElementCollection Children { get; }
+        public UIElementCollection Children { get; }
 
         public override IEnumerable<FrameworkElement> ChildElements() { return Children; }
     }

@@ -186,7 +186,7 @@ namespace PhoneStandIn
             var text = new StringBuilder();
             if (!Running)
             {
-                return "(the app is not running)\n";
+                return Ended ? "(the app has closed)\n" : "(Start screen: the app is in the background)\n";
             }
             Print(Frame.Page, 0, text);
             foreach (var overlay in Overlays)
@@ -243,10 +243,24 @@ namespace PhoneStandIn
             }
         }
 
-        /// <summary>The one visible element with this x:Name, or else with this text.</summary>
+        /// <summary>
+        /// The one visible element with this x:Name, or else with this text; "Name/X" looks for X
+        /// inside the element Name only.
+        /// </summary>
         private FrameworkElement Find(string target, Func<FrameworkElement, bool> fits)
         {
             var all = Visible(Frame.Page).Concat(Overlays.SelectMany(Visible)).Where(fits).ToList();
+            int slash = target.IndexOf('/');
+            if (slash > 0)
+            {
+                var scope = Find(target.Substring(0, slash), e => true);
+                if (scope == null)
+                {
+                    return null;
+                }
+                all = Visible(scope).Skip(1).Where(fits).ToList();
+                target = target.Substring(slash + 1);
+            }
             var found = all.Where(e => e.Name == target).ToList();
             if (found.Count == 0)
             {
