@@ -131,18 +131,17 @@ namespace PhoneStandIn
         /// <summary>The Start button: the page is left for outside the app, which is deactivated.</summary>
         public void Home()
         {
-            Run(() =>
-            {
-                Frame.Page.Leave(External, NavigationMode.New);
-                PhoneApplicationService.Current.RaiseDeactivated();
-                IsolatedStorageSettings.ApplicationSettings.Save();
-            });
-            Running = false;
+            LeaveApp(NavigationMode.New, () => PhoneApplicationService.Current.RaiseDeactivated());
         }
 
         /// <summary>Back to the app: dormant (the same instances) or tombstoned (a new app and new pages with their State).</summary>
         public void Resume(bool tombstoned)
         {
+            if (Running || Ended)
+            {
+                Show("(no app in the background to resume)");
+                return;
+            }
             Running = true;
             Run(() =>
             {
@@ -170,14 +169,20 @@ namespace PhoneStandIn
         /// <summary>Closes the app as the Back key on its first page does: the page is left, then Closing.</summary>
         public void Close()
         {
+            LeaveApp(NavigationMode.Back, () => PhoneApplicationService.Current.RaiseClosing());
+            Ended = true;
+        }
+
+        /// <summary>The page is left for outside the app, the lifecycle event is raised and the settings are saved.</summary>
+        private void LeaveApp(NavigationMode mode, Action lifecycle)
+        {
             Run(() =>
             {
-                Frame.Page.Leave(External, NavigationMode.Back);
-                PhoneApplicationService.Current.RaiseClosing();
+                Frame.Page.Leave(External, mode);
+                lifecycle();
                 IsolatedStorageSettings.ApplicationSettings.Save();
             });
             Running = false;
-            Ended = true;
         }
 
         /// <summary>The current page's visible elements, one a line, then any open popup or context menu.</summary>

@@ -306,10 +306,9 @@ namespace MinoZa.Tests
             phone.Host.Home();
             phone.Host.Resume(false);
             Assert.Equal(cities, phone.Screen);
-            phone.Host.Back();
-            phone.Host.Home();
-            phone.Host.Resume(false);
-            Assert.Equal(new[] { "广州" }, phone.Cities);
+            phone.Host.Tap("wrapPanel1/北京");
+            phone.Host.Tap("wrapPanel1/北京");
+            Assert.Equal(new[] { "广州", "北京" }, phone.Cities);
         }
     }
 
