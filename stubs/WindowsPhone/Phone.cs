@@ -215,11 +215,10 @@ namespace ImageTools
 
 namespace ImageTools.IO
 {
+    /// <summary>Nothing is drawn on this phone, so a decoder is taken and never needed.</summary>
     public static class Decoders
     {
-        private static readonly HashSet<Type> registered = new HashSet<Type>();
-
-        public static void AddDecoder<TDecoder>() { registered.Add(typeof(TDecoder)); }
+        public static void AddDecoder<TDecoder>() { }
     }
 }
 
