@@ -235,10 +235,8 @@ namespace MinoZa.Tests
             var phone = Refreshed();
             phone.Host.Tap("buttonLivingIndex");
             var shown = phone.Under("PopupDemo");
-            foreach (string index in new[] { "xc", "uv", "ag", "cl", "ls", "co", "tr" })
-            {
-                Assert.Contains("指数" + index, shown);
-            }
+            Assert.Equal(new[] { "生活指数", "洗车指数", "指数xc", "紫外线强度", "指数uv", "过敏指数", "指数ag", "晨练指数", "指数cl",
+                "晾晒指数", "指数ls", "舒适度指数", "指数co", "旅游指数", "指数tr", "确定", "取消" }, shown);
             phone.Host.Tap("OKButton");
             Assert.DoesNotContain("[open]", phone.Screen);
             phone.Host.Tap("buttonLivingIndex");
