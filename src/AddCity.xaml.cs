@@ -116,6 +116,8 @@ namespace MinoZa
         private void buttonCity_Click(object sender, RoutedEventArgs e)
         {
             buttonCity.Visibility = Visibility.Collapsed;
+            this.cityName = string.Empty;
+            this.allCountyOfCity = null;
             // The province's XElement is kept in buttonCity.Tag by LoadCityOfPro, so the city list
             // is rebuilt without reading the XML file again.
             this.LoadCityOfPro(this.buttonPro.Content.ToString(), (XElement)this.buttonCity.Tag);
@@ -130,6 +132,10 @@ namespace MinoZa
         {
             this.buttonPro.Visibility = Visibility.Collapsed;
             this.buttonCity.Visibility = Visibility.Collapsed;
+            this.proName = string.Empty;
+            this.cityName = string.Empty;
+            this.allCityOfPro = null;
+            this.allCountyOfCity = null;
 
             this.ShowList(this.ProvinceList);
         }
@@ -145,8 +151,9 @@ namespace MinoZa
             // after tombstoning.
             if (!e.Uri.ToString().Contains("xaml"))
             {
-                // Empty names and null elements are not stored, so OnNavigatedTo only restores the
-                // levels the user actually reached.
+                // Levels saved on an earlier leave are dropped, and empty names and null elements
+                // are not stored, so OnNavigatedTo only restores the levels the user is at now.
+                this.State.Clear();
                 if (!string.IsNullOrEmpty(this.proName))
                 {
                     this.State["proName"] = this.proName;

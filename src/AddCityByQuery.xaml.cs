@@ -76,7 +76,8 @@ namespace MinoZa
                 if (string.IsNullOrEmpty(text))
                 {
                     listBox1.ItemsSource = null;
-                    this.textBlock1.Visibility = Visibility.Visible;
+                    if (FocusManager.GetFocusedElement() != textBox1)
+                        this.textBlock1.Visibility = Visibility.Visible;
                     gridFamousCity.Visibility = Visibility.Visible;
                     gridShowQueryCity.Visibility = Visibility.Collapsed;
                 }
@@ -206,7 +207,7 @@ namespace MinoZa
             {
                 textBox1.Text = this.State["TextBox_Text"].ToString();
                 this.textBlock1.Visibility = Visibility.Collapsed;
-                GetListboxItemByText(textBox1.Text);
+                GetListboxItemByText(textBox1.Text.Trim().ToLower());
             }
         }  
         #endregion

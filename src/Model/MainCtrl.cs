@@ -28,7 +28,7 @@ namespace MinoZa.Model
                 case NetworkInterfaceType.MobileBroadbandCdma:
                     return "CDMA";
                 case NetworkInterfaceType.MobileBroadbandGsm:
-                    return "CSM";
+                    return "GSM";
                 case NetworkInterfaceType.Wireless80211:
                     return "WiFi";
                 case NetworkInterfaceType.Ethernet: 

@@ -228,4 +228,9 @@ namespace System.Windows.Input
     {
         public bool Handled { get; set; }
     }
+
+    public static class FocusManager
+    {
+        public static object GetFocusedElement() { return PhoneHost.Current.Focused; }
+    }
 }

@@ -129,7 +129,7 @@ namespace MinoZa.Tests
             Assert.Empty(phone.Under("ListBox listBox1"));
             phone.Host.Type("textBox1", "");
             Assert.DoesNotContain("listBox1", phone.Screen);
-            Assert.Contains("textBlock1", phone.Screen);
+            Assert.DoesNotContain("textBlock1", phone.Screen);
             Assert.Contains("上海", phone.Under("ItemsControl ItemControl1"));
         }
 
@@ -277,19 +277,31 @@ namespace MinoZa.Tests
             var phone = Phone.Launched();
             phone.Host.Tap("buttonAddCityBySelect");
             phone.Host.Tap("wrapPanel1/上海");
+            string cities = phone.Screen;
             phone.Host.Tap("wrapPanel1/上海");
             string counties = phone.Screen;
             phone.Host.Home();
             phone.Host.Resume(true);
             Assert.Equal(counties, phone.Screen);
+            phone.Host.Tap("buttonCity");
+            phone.Host.Home();
+            phone.Host.Resume(true);
+            Assert.Equal(cities, phone.Screen);
+            phone.Host.Tap("buttonPro");
+            string provinces = phone.Screen;
+            phone.Host.Home();
+            phone.Host.Resume(true);
+            Assert.Equal(provinces, phone.Screen);
+            phone.Host.Tap("wrapPanel1/上海");
+            phone.Host.Tap("wrapPanel1/上海");
             phone.Host.Tap("wrapPanel1/上海");
             Assert.Equal(new[] { "广州", "上海" }, phone.Cities);
 
             phone.Host.Tap("buttonAddCityByQuery");
-            phone.Host.Type("textBox1", "tj");
+            phone.Host.Type("textBox1", "TJ");
             phone.Host.Home();
             phone.Host.Resume(true);
-            Assert.Contains("TextBox textBox1 \"tj\"", phone.Screen);
+            Assert.Contains("TextBox textBox1 \"TJ\"", phone.Screen);
             phone.Host.Tap("天津 - 天津");
             Assert.Equal(new[] { "广州", "上海", "天津" }, phone.Cities);
         }
