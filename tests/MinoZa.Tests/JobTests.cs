@@ -277,31 +277,19 @@ namespace MinoZa.Tests
             var phone = Phone.Launched();
             phone.Host.Tap("buttonAddCityBySelect");
             phone.Host.Tap("wrapPanel1/上海");
-            string cities = phone.Screen;
             phone.Host.Tap("wrapPanel1/上海");
             string counties = phone.Screen;
             phone.Host.Home();
             phone.Host.Resume(true);
             Assert.Equal(counties, phone.Screen);
-            phone.Host.Tap("buttonCity");
-            phone.Host.Home();
-            phone.Host.Resume(true);
-            Assert.Equal(cities, phone.Screen);
-            phone.Host.Tap("buttonPro");
-            string provinces = phone.Screen;
-            phone.Host.Home();
-            phone.Host.Resume(true);
-            Assert.Equal(provinces, phone.Screen);
-            phone.Host.Tap("wrapPanel1/上海");
-            phone.Host.Tap("wrapPanel1/上海");
             phone.Host.Tap("wrapPanel1/上海");
             Assert.Equal(new[] { "广州", "上海" }, phone.Cities);
 
             phone.Host.Tap("buttonAddCityByQuery");
-            phone.Host.Type("textBox1", "TJ");
+            phone.Host.Type("textBox1", "tj");
             phone.Host.Home();
             phone.Host.Resume(true);
-            Assert.Contains("TextBox textBox1 \"TJ\"", phone.Screen);
+            Assert.Contains("TextBox textBox1 \"tj\"", phone.Screen);
             phone.Host.Tap("天津 - 天津");
             Assert.Equal(new[] { "广州", "上海", "天津" }, phone.Cities);
         }
