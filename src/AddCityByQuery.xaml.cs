@@ -28,13 +28,10 @@ namespace MinoZa
         public AddCityByQuery()
         {
             InitializeComponent();
-            AllCountList =new ObservableCollection<Count>();
             showItem = new ObservableCollection<Count>();
-            // The list from the file replaces the empty one created above.
             AllCountList = GetCityIDMappingList();
-            ObservableCollection<Count> temp = GetFamousCities();
             // The popular cities are hard-coded, so they show even when nothing has been typed.
-            ItemControl1.ItemsSource = temp;
+            ItemControl1.ItemsSource = GetFamousCities();
             
             this.textBox1.TextChanged += new TextChangedEventHandler(textBox1_TextChanged);
             this.textBox1.GotFocus+=new RoutedEventHandler(textBox1_GotFocus);
@@ -138,11 +135,11 @@ namespace MinoZa
             ObservableCollection<Count> temp = new ObservableCollection<Count>();
             // Loaded as an embedded resource of the MinoZa assembly. A missing file throws here,
             // when the page is constructed.
-            using (Stream sr = Application.GetResourceStream(new System.Uri("/MinoZa;component/AllCityNameAndID2.txt", UriKind.Relative)).Stream)// 打开文件  
+            using (Stream stream = Application.GetResourceStream(new System.Uri("/MinoZa;component/AllCityNameAndID2.txt", UriKind.Relative)).Stream)// 打开文件  
             {
-                StreamReader readSreanSelfDiagnosis = new StreamReader(sr, System.Text.Encoding.UTF8);
+                StreamReader reader = new StreamReader(stream, System.Text.Encoding.UTF8);
                 string line = string.Empty;
-                while ((line = readSreanSelfDiagnosis.ReadLine()) != null)
+                while ((line = reader.ReadLine()) != null)
                 {
                     // Each line is tab-separated. Column 4 is skipped and column 5 is the
                     // province. A line with fewer than six columns throws
@@ -159,11 +156,11 @@ namespace MinoZa
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             // The main page's city list is what decides if a city is a duplicate.
-            var temp = new MainCtrl();
+            var ctrl = new MainCtrl();
 
             // The chosen ID and name pass back through App properties, which the previous page
             // reads after GoBack.
-            if (!temp.hasSameCity(((sender as Button).DataContext as Count).CountID))
+            if (!ctrl.hasSameCity(((sender as Button).DataContext as Count).CountID))
             {
                 (Application.Current as App).ID = ((sender as Button).DataContext as Count).CountID;             
                 (Application.Current as App).Name = ((sender as Button).DataContext as Count).CountName;
@@ -182,9 +179,9 @@ namespace MinoZa
             // reset.
             if ((sender as ListBox).SelectedItem == null)
                 return;
-            var temp = new MainCtrl();
+            var ctrl = new MainCtrl();
             // Same hand-off as the popular-city button, here for a city from the search results.
-            if (!temp.hasSameCity(((sender as ListBox).SelectedItem as Count).CountID))
+            if (!ctrl.hasSameCity(((sender as ListBox).SelectedItem as Count).CountID))
             {
                 (Application.Current as App).ID = ((sender as ListBox).SelectedItem as Count).CountID;
                 (Application.Current as App).Name = ((sender as ListBox).SelectedItem as Count).CountName;
