@@ -102,12 +102,12 @@ namespace MinoZa
                     mainCtrl.ReStorePageData();
                     if (NavigationContext.QueryString.ContainsKey("id"))
                     {
-                        String needReflesh = NavigationContext.QueryString["id"];
-                        if (!(CityWeather.Cityid.Equals(needReflesh)))
+                        String cityID = NavigationContext.QueryString["id"];
+                        if (!(CityWeather.Cityid.Equals(cityID)))
                         {
                             foreach (WeatherInfo weatherTmp in CityCollection)
                             {
-                                if (weatherTmp.Cityid.Equals(needReflesh))
+                                if (weatherTmp.Cityid.Equals(cityID))
                                 {
                                     CityWeather = weatherTmp;
                                     mainCtrl.RefleshPageDataContext();
@@ -162,7 +162,6 @@ namespace MinoZa
         private void ButtonShowOtherCity_Click(object sender, RoutedEventArgs e)
         {
             CityWeather = (sender as Button).DataContext as WeatherInfo;
-            string currentCityID = (((sender as Button).DataContext as WeatherInfo).Cityid).ToString();
             mainCtrl.RefleshPageDataContext();
             // Switches to the today item to show the chosen city.
             panorama1.DefaultItem = panorama1.Items[0];
