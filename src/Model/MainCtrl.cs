@@ -22,8 +22,7 @@ namespace MinoZa.Model
     {
         public static string GetNetStates()
         {
-            NetworkInterfaceType _type = NetworkInterface.NetworkInterfaceType;
-            switch (_type)
+            switch (NetworkInterface.NetworkInterfaceType)
             {
                 case NetworkInterfaceType.MobileBroadbandCdma:
                     return "CDMA";
@@ -51,13 +50,13 @@ namespace MinoZa.Model
             WebClient client = new WebClient();
             // The forecast is fetched first. The real-time request starts only inside this
             // handler, after the forecast parsed, so both results merge into the same WeatherInfo.
-            client.DownloadStringCompleted += delegate(Object objFurther, DownloadStringCompletedEventArgs argsFurther)
+            client.DownloadStringCompleted += delegate(Object objForecast, DownloadStringCompletedEventArgs argsForecast)
             {
                 try
                 {
                     // A body that is just a newline counts as no data for this city, the same as a
                     // failed request.
-                    if (argsFurther.Error != null || argsFurther.Result.Equals("\n"))
+                    if (argsForecast.Error != null || argsForecast.Result.Equals("\n"))
                     {
                         MessageBox.Show("暂无该城市的天气信息");
                     }
@@ -65,11 +64,11 @@ namespace MinoZa.Model
                     {
                         if (IsCurrentCity)
                         {
-                            MainPage.CityWeather = GetWeather.GetWeatherFromJson(MainPage.CityWeather, JObject.Parse(argsFurther.Result));
+                            MainPage.CityWeather = GetWeather.GetWeatherFromJson(MainPage.CityWeather, JObject.Parse(argsForecast.Result));
                         }
                         else
                         {
-                            tempWeather = GetWeather.GetWeatherFromJson(tempWeather, JObject.Parse(argsFurther.Result));
+                            tempWeather = GetWeather.GetWeatherFromJson(tempWeather, JObject.Parse(argsForecast.Result));
                         }
 
                         #region 获取实时天气
@@ -254,10 +253,9 @@ namespace MinoZa.Model
             }
             else
             {
-                string messageStr = string.Empty;
                 // Date_y must be parseable by DateTime.Parse under the current culture. Example:
                 // Date_y read as 3 May labels the next two days "5月4日" and "5月5日".
-                messageStr = weather.City + "天气：" + "\n"
+                string messageStr = weather.City + "天气：" + "\n"
                                + weather.Date_y + ":" + weather.Temp1 + ":" + weather.Weather1 + ";\n"
                                + DateTime.Parse(weather.Date_y).AddDays(1).ToString("M月d日") + "：" + weather.Temp2 + ":" + weather.Weather2 + ";\n"
                                + DateTime.Parse(weather.Date_y).AddDays(2).ToString("M月d日") + "：" + weather.Temp3 + ":" + weather.Weather3;
@@ -277,8 +275,7 @@ namespace MinoZa.Model
             // The loading animation is shown before the request starts. The download callbacks
             // hide it and bring back the refresh icon.
             LoadGif();
-            string currentCityID = MainPage.CityWeather.Cityid;
-            GetCityWeatherInfo(currentCityID, true);
+            GetCityWeatherInfo(MainPage.CityWeather.Cityid, true);
         }
         private void LoadGif()
         {
