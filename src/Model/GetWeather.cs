@@ -49,13 +49,13 @@ namespace MinoZa.Model
             {
         
                 // Temp1 is expected as two numbers joined by "~", each followed by "℃".
-                // RemoveEmptyEntries drops the empty piece left by the trailing "℃", so m[0] and
-                // m[1] are the two numbers. Fewer than two pieces, or a non-integer piece, throws
-                // here.
-                string[] m=weather.Temp1.Split(new string[] { "℃", "~" }, System.StringSplitOptions.RemoveEmptyEntries);
+                // RemoveEmptyEntries drops the empty piece left by the trailing "℃", so bounds[0]
+                // and bounds[1] are the two numbers. Fewer than two pieces, or a non-integer piece,
+                // throws here.
+                string[] bounds=weather.Temp1.Split(new string[] { "℃", "~" }, System.StringSplitOptions.RemoveEmptyEntries);
                 // Integer mean of the two bounds, truncated toward zero. "25℃~15℃" gives 40/2 =
                 // 20°, "25℃~16℃" gives 41/2 = 20°, and "-3℃~-8℃" gives -11/2 = -5°.
-                weather.Temp = ((int.Parse(m[0]) + int.Parse(m[1])) / 2).ToString() + "°";
+                weather.Temp = ((int.Parse(bounds[0]) + int.Parse(bounds[1])) / 2).ToString() + "°";
             }
    
             return weather;
@@ -100,18 +100,18 @@ namespace MinoZa.Model
                     //城市id
                     weather.Cityid = cityWeather["weatherinfo"]["cityid"].ToString();
                    
-                    // Date_y must have the form "Y年M月D日". A missing "年" or "月" makes temp[1] or
-                    // tempday[1] index out of range, and a non-numeric or impossible part throws
-                    // in Convert or in the DateTime constructor.
-                    string[] temp = weather.Date_y.Split('年');
-                    string year = temp[0];
-                    string[] tempday = temp[1].Split('月');
-                    string month = tempday[0];
-                    string day = tempday[1].Split('日')[0];
-                    System.DateTime d_time = new System.DateTime(System.Convert.ToInt16(year), System.Convert.ToInt16(month), System.Convert.ToInt16(day));
+                    // Date_y must have the form "Y年M月D日". A missing "年" or "月" makes dateParts[1]
+                    // or dayParts[1] index out of range, and a non-numeric or impossible part
+                    // throws in Convert or in the DateTime constructor.
+                    string[] dateParts = weather.Date_y.Split('年');
+                    string year = dateParts[0];
+                    string[] dayParts = dateParts[1].Split('月');
+                    string month = dayParts[0];
+                    string day = dayParts[1].Split('日')[0];
+                    System.DateTime date = new System.DateTime(System.Convert.ToInt16(year), System.Convert.ToInt16(month), System.Convert.ToInt16(day));
                     // The rebuilt text drops the year and any leading zeros, so "M月D日" with M = 05
                     // and D = 07 becomes "5月7日".
-                    weather.Date_y = d_time.ToString("M月d日");
+                    weather.Date_y = date.ToString("M月d日");
                 
                     //第一天白天温度
                     weather.Temp1 = cityWeather["weatherinfo"]["temp1"].ToString();
@@ -308,15 +308,15 @@ namespace MinoZa.Model
                       
                         //日期最后重新计算
 
-                  string[] temp = weather.Date_y.Split('年');
+                  string[] dateParts = weather.Date_y.Split('年');
                   // Same date rule as the daytime branch: "Y年M月D日" in, "M月d日" out, with the same
                   // exceptions on a malformed value.
-                  string year = temp[0];
-                  string[] tempday = temp[1].Split('月');
-                  string month = tempday[0];
-                  string day = tempday[1].Split('日')[0];
-                  System.DateTime d_time = new System.DateTime(System.Convert.ToInt16(year), System.Convert.ToInt16(month), System.Convert.ToInt16(day));
-                  weather.Date_y = d_time.ToString("M月d日"); 
+                  string year = dateParts[0];
+                  string[] dayParts = dateParts[1].Split('月');
+                  string month = dayParts[0];
+                  string day = dayParts[1].Split('日')[0];
+                  System.DateTime date = new System.DateTime(System.Convert.ToInt16(year), System.Convert.ToInt16(month), System.Convert.ToInt16(day));
+                  weather.Date_y = date.ToString("M月d日"); 
                                        
                 
 			 //第一天白天温度
