@@ -75,7 +75,7 @@ namespace MinoZa
 
 
             // Each name must match a ProvinceName attribute in DataSource/CityCode.xml exactly, or
-            // CityButton_Click finds no match and First throws.
+            // ProvinceButton_Click finds no match and First throws.
             this.ProvinceList = new System.Collections.Generic.List<string>
       {
           "北京","天津","上海","重庆","河北","内蒙古","辽宁","吉林","黑龙江",
@@ -259,13 +259,13 @@ namespace MinoZa
             {
                 btn = new Button()
                 {
-                    Content = item.ToString(),
+                    Content = item,
                     Height = 90,
                     Width = 350,
                     FontSize = 32,
                     Style = this.Resources["ButtonStyle1"] as Style,
                 };
-                btn.Click += new RoutedEventHandler(this.CityButton_Click);
+                btn.Click += new RoutedEventHandler(this.ProvinceButton_Click);
                 this.wrapPanel1.Children.Add(btn);
             }
 
@@ -279,9 +279,8 @@ namespace MinoZa
         /// </summary>
         /// <param name="sender">-</param>
         /// <param name="e">-</param>
-        private void CityButton_Click(object sender, RoutedEventArgs e)
+        private void ProvinceButton_Click(object sender, RoutedEventArgs e)
         {
-            // Province buttons and city-level buttons share this handler only by name; here
             // Content is the province name.
             this.proName = ((Button)sender).Content.ToString();
 
@@ -317,14 +316,14 @@ namespace MinoZa
             {
                 btn = new Button()
                 {
-                    Content = cityItem.Attribute("CityName").Value.ToString(),
+                    Content = cityItem.Attribute("CityName").Value,
                     FontSize = 32,
                     Tag = cityItem,
                     Height = 90,
                     Width = 350,
                     Style = this.Resources["ButtonStyle1"] as Style,
                 };
-                btn.Click += new RoutedEventHandler(this.CountButton_Click);
+                btn.Click += new RoutedEventHandler(this.CityButton_Click);
                 this.wrapPanel1.Children.Add(btn);
             }
 
@@ -342,7 +341,7 @@ namespace MinoZa
         /// </summary>
         /// <param name="sender">-</param>
         /// <param name="e">-</param>
-        private void CountButton_Click(object sender, RoutedEventArgs e)
+        private void CityButton_Click(object sender, RoutedEventArgs e)
         {
             // The Tag holds the city's XElement, set in LoadCityOfPro, and its children are the
             // counties.
@@ -356,8 +355,8 @@ namespace MinoZa
         /// 加载含系列县的列表
         /// </summary>
         /// <param name="cityName">当前的城市</param>
-        /// <param name="allCount">城市所含县的目录</param>
-        private void LoadCountyOfCity(string cityName, XElement allCount)
+        /// <param name="allCounty">城市所含县的目录</param>
+        private void LoadCountyOfCity(string cityName, XElement allCounty)
         {
             this.buttonCity.Content = cityName;
             this.buttonCity.Visibility = Visibility.Visible;
@@ -366,18 +365,18 @@ namespace MinoZa
             this.scrollViewer1.Height = 550;
 
             Button btn;
-            foreach (var countyItem in allCount.Elements())
+            foreach (var countyItem in allCounty.Elements())
             {
                 btn = new Button()
                 {
-                    Content = countyItem.Attribute("CountyName").Value.ToString(),
+                    Content = countyItem.Attribute("CountyName").Value,
                     Tag = countyItem.Value,
                     FontSize = 32,
                     Height = 90,
                     Width = 350,
                     Style = this.Resources["ButtonStyle1"] as Style,
                 };
-                btn.Click += new RoutedEventHandler(this.NewButton_Click);
+                btn.Click += new RoutedEventHandler(this.CountyButton_Click);
                 this.wrapPanel1.Children.Add(btn);
             }
 
@@ -394,7 +393,7 @@ namespace MinoZa
         /// </summary>
         /// <param name="sender">-</param>
         /// <param name="e">-</param>
-        private void NewButton_Click(object sender, RoutedEventArgs e)
+        private void CountyButton_Click(object sender, RoutedEventArgs e)
         {
             var ctrl = new Model.MainCtrl();
             // A county already in the user's list is refused and a message is shown. Otherwise its
